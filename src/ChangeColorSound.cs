@@ -1,0 +1,35 @@
+using UnityEngine;
+
+public class ChangeColorSound : MonoBehaviour
+{
+    public AudioSource CCAudioSource;
+    public AudioClip[] CCSounds;
+
+
+
+
+    // Start is called before the first frame update
+    void Start()
+    {
+
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+
+
+
+    /// <summary>
+    /// Plays one random colour-change clip with a pitch between 0.9 and 1.1; an empty CCSounds
+    /// array throws.
+    /// </summary>
+    public void PlayCCSound()
+    {
+        CCAudioSource.clip = CCSounds[Random.Range(0, CCSounds.Length)];
+        CCAudioSource.pitch = Random.Range(0.9f, 1.1f);
+        CCAudioSource.Play();
+    }
+}

@@ -145,9 +145,7 @@ public class AgentSpawner : MonoBehaviour {
 				agent.transform.rotation = agentSpawnLocation.rotation;
 			}
 
-			// The interval is fixed at 5 to 15 seconds; minSpawnInterval and maxSpawnInterval are
-			// not read here.
-			yield return new WaitForSeconds(Random.Range(5f, 15f));
+			yield return new WaitForSeconds(Random.Range(minSpawnInterval, maxSpawnInterval));
 		}
 	}
 	#endregion

@@ -93,11 +93,9 @@ public class CameraController : MonoBehaviour
 		{
 			Vector3[] railPoints = railMaker.GetRailPoints(transform.position, destPos);
 
-			//Sums the magnitudes of the rail points.  This is used to calculate progress
+			//Sums the lengths of the rail segments, point to point.  This is used to calculate progress
 			float distance = 0.0f;
-			// This adds the length of each point's position from the world origin, not the
-			// distance between points, so the time depends on where the rail sits in the world.
-			Array.ForEach(railPoints, x => distance += x.magnitude);
+			for (int i = 1; i < railPoints.Length; i++) distance += Vector3.Distance(railPoints[i - 1], railPoints[i]);
 
 			//The time we expect the camera to pan in seconds
 			float expectedTime = distance / panSpeed;

@@ -39,7 +39,7 @@ public class CanvasEvaluator
         files = files.Concat(Directory.GetFiles(HistogramEvaluator.defaultHistSavePath, "*.hist")).ToArray();
 
         // compare against every stored histogram
-        float histEval = 0;
+        float histEval = 1;
         foreach (string file in files)
         {
             HistogramEvaluator other = HistogramEvaluator.Create(file);
@@ -47,8 +47,8 @@ public class CanvasEvaluator
             // as its own copy.
             if (!histogram.Equals(other))
             {
-                // Min of one value just returns it, so only the last compared file sets the score.
-                histEval = Mathf.Min(histogram.EvaluateSameness(other));
+                // The nearest stored picture decides the score.
+                histEval = Mathf.Min(histEval, histogram.EvaluateSameness(other));
             }
         }
 

@@ -102,7 +102,7 @@ public class CanvasPainterUI : MonoBehaviour
                 // session.
                 session = null;
                 SetVisibility(true);
-                UISystem.instance.SetPanelsToShow(UISystem.instance.panelStates &(~UISystem.Panel.PauseButton));
+                UISystem.instance.SetPanelsToShow(UISystem.instance.panelStates &(~UISystem.Panel.EASEL));
                 Debug.Log(snap);
                 yield break;
             } else if (Input.GetMouseButtonDown(1))
@@ -161,7 +161,7 @@ public class CanvasPainterUI : MonoBehaviour
         Cursor.SetCursor(null, Vector2.zero, CursorMode.Auto);
 
         UISystem.instance.speechManager.inWorld = true;
-        UISystem.instance.SetPanelsToShow(UISystem.instance.panelStates & (~UISystem.Panel.PauseButton));
+        UISystem.instance.SetPanelsToShow(UISystem.instance.panelStates & (~UISystem.Panel.EASEL));
         painter.passparnim.SetBool("Painting", false);
         session.onFinished(new InteractableEasel.CompletionResult { paintingPlacementLocation = null });
         session = null;

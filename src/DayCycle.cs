@@ -97,9 +97,8 @@ public class DayCycle : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.A))
             currentTime += 130f;
 
-        // The clamp keeps the index within the enum; once currentTime passes one full day it stays
-        // EVENING.
-        timeOfDay = (TimeOfDay)(int)Mathf.Clamp((currentTime / secondsPerDay) * 4f, 0, 3);
+        // The quarter of the current day; the clamp keeps the index within the enum.
+        timeOfDay = (TimeOfDay)(int)Mathf.Clamp(((currentTime / secondsPerDay) % 1f) * 4f, 0, 3);
 
         // Invoke events for today.
         foreach (var dailyEvent in dailyEvents.FindAll(x => x.time.CompareTo(currentDateTime) <= 0))

@@ -18,7 +18,7 @@ public class MainMenuUI : MonoBehaviour
     void OnStartButtonPressed()
     {
         // Hides the main menu panel before the scene load, keeping all other panels as they are.
-        UISystem.instance.SetPanelsToShow(UISystem.instance.panelStates & ~UISystem.Panel.MainMenu);
+        UISystem.instance.SetPanelsToShow(UISystem.instance.panelStates & ~UISystem.Panel.MAIN_MENU);
         SceneManager.LoadScene("demo");
     }
 

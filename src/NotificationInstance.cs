@@ -15,7 +15,7 @@ public class NotificationInstance : MonoBehaviour
     [SerializeField] protected float popupTime = 0.5f;
     [HideInInspector] public float duration = 1.5f;
 
-    public virtual IEnumerator PlaySequence(Transform followPoint)
+    public virtual IEnumerator PlaySequence(Transform followPoint = null)
     {
         yield return null;
     }

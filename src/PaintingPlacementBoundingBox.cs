@@ -51,10 +51,11 @@ public class PaintingPlacementBoundingBox : MonoBehaviour {
 				boundsDir = (currentBound.position - unaddedBounds.First.Value.position).normalized
 			});
 		}
-		// The last child closes the loop back to the first node. Its boundsDir is left at zero.
+		// The last child closes the loop back to the first node.
 		bounds.Add (new BoundsNode {
 			position = unaddedBounds.First.Value.position,
-			boundsNormal = Vector3.Cross((unaddedBounds.First.Value.position - bounds[0].position).normalized, Vector3.up)
+			boundsNormal = Vector3.Cross((unaddedBounds.First.Value.position - bounds[0].position).normalized, Vector3.up),
+			boundsDir = (unaddedBounds.First.Value.position - bounds[0].position).normalized
 		});
 	}
 

@@ -37,6 +37,8 @@ public class SpeechBubbleManager : MonoBehaviour {
 			// The newest entry targets Y 0, and each older one sits one spacing lower. With three
 			// entries and spacing 150 the targets are -300, -150 and 0.
 			instance.feedDisplayTargetY = -currentY * (this.instances.Count - index - 1);
+			if (instance is SpeechBubbleInstance bubble)
+				bubble.inWorld = this.inWorld;
 			index++;
 		}
 	}

@@ -199,7 +199,7 @@ public static class Scenes
         var content = Fill("EaselContent", panel.transform);
 
         var canvas = UI("Canvas", content, new Vector2(440, 160), new Vector2(400, 400), Vector2.zero, typeof(RawImage));
-        canvas.gameObject.AddComponent<CanvasPainter>();
+        Add<CanvasPainter>(canvas.gameObject, ("canvas", canvas.GetComponent<RawImage>()));
 
         var palette = new[] { ("Black", Color.black), ("Red", Color.red), ("Yellow", Color.yellow), ("Blue", Color.blue), ("Green", Color.green) };
         var swatches = new List<Image>();

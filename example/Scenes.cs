@@ -54,6 +54,7 @@ public static class Scenes
         var s = go.AddComponent<AudioSource>();
         s.clip = clip;
         s.loop = loop;
+        s.playOnAwake = loop;   // only the ambience loops start by themselves
         return s;
     }
 
@@ -86,15 +87,19 @@ public static class Scenes
         return rt;
     }
 
-    // UI element filling its parent.
-    static RectTransform Fill(string name, Transform parent, params Type[] comps)
+    static RectTransform Stretch(RectTransform rt)
     {
-        var rt = UI(name, parent, Vector2.zero, Vector2.zero, new Vector2(0.5f, 0.5f), comps);
         rt.anchorMin = Vector2.zero;
         rt.anchorMax = Vector2.one;
         rt.sizeDelta = Vector2.zero;
         rt.anchoredPosition = Vector2.zero;
         return rt;
+    }
+
+    // UI element filling its parent.
+    static RectTransform Fill(string name, Transform parent, params Type[] comps)
+    {
+        return Stretch(UI(name, parent, Vector2.zero, Vector2.zero, new Vector2(0.5f, 0.5f), comps));
     }
 
     static Action Send(GameObject target, string message) => () => target.SendMessage(message);
@@ -107,14 +112,10 @@ public static class Scenes
         return button;
     }
 
-    static Button Outside(string name, Transform panel, string message = "OnClickOutsideUI")
+    // A full-screen button behind the panel's content.
+    static void Outside(string name, Transform panel)
     {
-        var b = Button(name, panel, Vector2.zero, Vector2.zero, Send(panel.gameObject, message));
-        var rt = (RectTransform)b.transform;
-        rt.anchorMax = Vector2.one;
-        rt.sizeDelta = Vector2.zero;
-        rt.anchoredPosition = Vector2.zero;
-        return b;
+        Stretch((RectTransform)Button(name, panel, Vector2.zero, Vector2.zero, Send(panel.gameObject, "OnClickOutsideUI")).transform);
     }
 
     // Slider with its pivot on the bottom-left corner (SliderExtra measures from it).
@@ -281,13 +282,14 @@ public static class Scenes
         var panel = Panel(name, ui);
         panel.AddComponent(script);
         Button(prefix + "Exit", panel.transform, new Vector2(540, 330), new Vector2(200, 50), Send(panel, "OnExitButtonPressed"));
-        Greenlight(prefix + "Greenlight", panel.transform, new Vector2(540, 260), name.ToLowerInvariant());
+        Greenlight(prefix + "Greenlight", panel.transform, new Vector2(540, 260), char.ToLowerInvariant(name[0]) + name.Substring(1));
         return panel;
     }
 
     static SpeechBubbleManager SpeechManager(Transform ui)
     {
         var manager = Fill("Speech Manager", ui).gameObject;
+        Add<TextSound>(manager, ("TextAudioSource", Source(manager)), ("TextSounds", Clips("Text")));
         SpeechBubbleInstance bubble;
         InformationInstance notice;
         using (Engine.Asset())
@@ -300,9 +302,8 @@ public static class Scenes
 
     static RectTransform Feed(Transform root)
     {
-        var feed = UI("Feed", root, new Vector2(-20, -20), new Vector2(320, 130), Vector2.one, typeof(Image));
-        feed.anchorMin = feed.anchorMax = Vector2.one;
-        feed.anchoredPosition = new Vector2(-20, 0);
+        var feed = UI("Feed", root, new Vector2(-20, 0), new Vector2(320, 130), Vector2.one, typeof(Image));
+        feed.anchorMin = feed.anchorMax = Vector2.one;   // the feed hangs from the top-right corner
         return feed;
     }
 
@@ -333,7 +334,7 @@ public static class Scenes
 
     // ---- demo ----
 
-    static readonly int Walkable = 8, Interactable = 9;
+    const int WalkableLayer = 8, InteractableLayer = 9;
 
     static void Demo()
     {
@@ -364,11 +365,11 @@ public static class Scenes
             Make("Corner", bounds.transform, new Vector3(x, 0, z));
         bounds.AddComponent<PaintingPlacementBoundingBox>();
 
-        Box(Make("Floor", null, new Vector3(0, -0.05f, 0)), Vector3.zero, new Vector3(10, 0.1f, 10), Walkable);
+        Box(Make("Floor", null, new Vector3(0, -0.05f, 0)), Vector3.zero, new Vector3(10, 0.1f, 10), WalkableLayer);
         Easel();
         for (int i = 1; i <= 3; i++)
             Spot(i, new Vector3(-6 + 3 * i, 1.5f, 5));
-        Register();
+        CashRegister();
         Interactable<InteractableBed>("Bed", new Vector3(-3.5f, 0, -4), new Vector3(0, 0.3f, 0), new Vector3(2, 0.6f, 1.2f), new Vector3(0, 0, 1.2f));
         Make("Exit", null, new Vector3(4.5f, 0, -4)).tag = "Exit";
         Door();
@@ -383,8 +384,7 @@ public static class Scenes
         agent.enabled = false;
         c.AddComponent<AgentActionSystem>();
         Add<AICustomerPersona>(c, ("authorImage", Blank()), ("budget", budget));
-        var voice = Source(c);
-        Add<CustomerSoundPlayer>(c, ("customerVoiceSource", voice), ("customerFootstepSource", Source(Make("Feet", c.transform, Vector3.zero))),
+        Add<CustomerSoundPlayer>(c, ("customerVoiceSource", Source(c)), ("customerFootstepSource", Source(Make("Feet", c.transform, Vector3.zero))),
             ("customerFootsteps", Clips("Step")), ("customerPositiveReactions", Clips("Ooh")), ("customerNegativeReactions", Clips("Ugh")),
             ("customerBuy", Clips("Buy")), ("customerMumble", Clips("Mumble")));
         Add<AICustomerController>(c, ("speechBubbleTransform", Make("Bubble Point", c.transform, new Vector3(0, 2.2f, 0)).transform));
@@ -397,14 +397,16 @@ public static class Scenes
     static void Cameras()
     {
         var centre = new Vector3(0, 0.5f, 0.5f);
-        var cam = Look(Make("Main Camera", null, new Vector3(0, 9, -13)), centre);
+        var cam = Look(Make("Main Camera", null, new Vector3(0, 7.5f, -10)), centre);
         cam.tag = "MainCamera";
         cam.AddComponent<Camera>();
         cam.AddComponent<CameraWaver>();
         Add<CameraController>(cam, ("panTravelCurve", AnimationCurve.EaseInOut(0, 0, 1, 1)), ("panSpeed", 2f));
         cam.AddComponent<EnableCameraDepthInForward>();
 
+        // Tagged too, so Camera.main follows the camera the swapper enables.
         var overview = Look(Make("Overview Camera", null, new Vector3(0, 12, -2)), Vector3.zero);
+        overview.tag = "MainCamera";
         Add<CameraSwapper>(overview, ("cameras", new List<Camera> { overview.AddComponent<Camera>() }));
 
         var rig = Make("Camera Rig", null, Vector3.zero);
@@ -433,7 +435,7 @@ public static class Scenes
     static T Interactable<T>(string name, Vector3 pos, Vector3 center, Vector3 size, Vector3 stand, params (string, object)[] fields) where T : AgentInteractable
     {
         var go = Model(Make(name, null, pos));
-        Box(go, center, size, Interactable);
+        Box(go, center, size, InteractableLayer);
         var standPoint = Make(name + "Stand", go.transform, stand);
         var facing = pos - standPoint.transform.position;
         standPoint.transform.rotation = Quaternion.LookRotation(new Vector3(facing.x, 0, facing.z), Vector3.up);
@@ -454,7 +456,7 @@ public static class Scenes
         var frame = Model(Make("Frame" + i, null, pos));
         frame.transform.rotation = Quaternion.Euler(0, 180, 0);   // facing into the room (-z)
         var spot = Make("Spot" + i, frame.transform, Vector3.zero);
-        Box(spot, Vector3.zero, new Vector3(1, 1, 0.1f), Interactable);
+        Box(spot, Vector3.zero, new Vector3(1, 1, 0.1f), InteractableLayer);
         spot.AddComponent<PaintingContainer>();
         var stand = Make("Spot" + i + "Stand", spot.transform, new Vector3(0, -1.5f, 1.2f));
         stand.transform.rotation = Quaternion.identity;   // the painter faces the wall (+z)
@@ -462,7 +464,7 @@ public static class Scenes
         Add<InteractablePainting>(spot, ("interactionTransform", stand.transform), ("cameraViewPoint", view.transform));
     }
 
-    static void Register()
+    static void CashRegister()
     {
         var register = Interactable<InteractableRegister>("Register", new Vector3(3, 0, 2), new Vector3(0, 0.5f, 0), new Vector3(1, 1, 0.6f), new Vector3(0, 0, -1));
         var till = Make("Till", register.transform, new Vector3(0, 1, 0));
@@ -481,12 +483,7 @@ public static class Scenes
     static void Ambience()
     {
         var amb = Make("Ambience", null, Vector3.zero);
-        AudioSource Loop(int i)
-        {
-            var s = Source(Make("AmbienceLoop" + i, amb.transform, Vector3.zero), Clip("AmbienceLoop" + i), true);
-            s.Play();
-            return s;
-        }
+        AudioSource Loop(int i) => Source(Make("AmbienceLoop" + i, amb.transform, Vector3.zero), Clip("AmbienceLoop" + i), true);
         Add<AmbienceManager>(amb, ("AmbienceLoop1", Loop(1)), ("AmbienceLoop2", Loop(2)), ("AmbienceLoop3", Loop(3)),
             ("AmbienceClip", Source(Make("AmbienceClip", amb.transform, Vector3.zero))), ("RandomSound", Clips("AmbienceRandom")),
             ("FadeSpeed", 0.5f), ("AmbienceLoopVolume", 0.8f), ("IntervalCountdownSet", 30f));

@@ -38,8 +38,8 @@ public class ScoringTests
         Draw(rec, 8, 0, 100);
         r = rec.CalculateResults();
         Assert.Equal(4, r.nStrokes);
-        Assert.Equal((28f + 40f) / 2, r.medianLength, 3);
-        Assert.Equal(5 / 30f, r.medianTime, 3);
+        Assert.Equal(40f, r.medianLength, 3);           // an even count takes the upper middle
+        Assert.Equal(6 / 30f, r.medianTime, 3);
     }
 
     [Fact]
@@ -66,7 +66,7 @@ public class ScoringTests
     {
         Support.Fresh();
         var red = HistogramEvaluator.Create(Tex(8, Color.red));
-        Assert.Equal(0f, red.EvaluateSameness(HistogramEvaluator.Create(Tex(16, Color.red))), 4);
+        Assert.Equal(0f, HistogramEvaluator.Create(Tex(16, Color.red)).EvaluateSameness(red), 4);
         Assert.Equal(1f, HistogramEvaluator.Create(Tex(8, Color.black)).EvaluateSameness(HistogramEvaluator.Create(Tex(8, Color.white))), 4);
         Assert.InRange(red.EvaluateSameness(HistogramEvaluator.Create(Tex(8, Color.red, Color.black))), 0.1f, 0.9f);
         var stored = Directory.GetFiles(HistogramEvaluator.histSavePath, "*.hist").Select(HistogramEvaluator.Create).ToList();

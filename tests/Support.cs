@@ -1,4 +1,5 @@
-// Shared test setup: serial tests and a clean engine per test.
+// Shared test setup: serial tests and a clean engine per test; Play drives the start's scenes by commands.
+using System;
 using System.IO;
 using UnityEngine;
 
@@ -6,11 +7,33 @@ using UnityEngine;
 
 public static class Support
 {
+    static StringWriter log = new StringWriter();
+
     public static void Fresh()
     {
         Engine.Reset();
         string dir = Path.Combine(Path.GetTempPath(), "quarivio-tests-" + System.Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
         Application.persistentDataPath = dir;
+    }
+
+    // A fresh game from the start's boot scene, then the commands; returns what they printed and logged.
+    public static string Play(params string[] commands)
+    {
+        Fresh();
+        log = new StringWriter();
+        Console.SetOut(log);
+        Scenes.Register();
+        Commands.Start();
+        return Do(commands);
+    }
+
+    // More commands in the running game; returns what they printed and logged.
+    public static string Do(params string[] commands)
+    {
+        int from = log.GetStringBuilder().Length;
+        foreach (string command in commands)
+            Commands.Execute(command, log);
+        return log.ToString().Substring(from);
     }
 }

@@ -80,26 +80,55 @@ namespace UnityEngine
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
     }
 
+    // A text file shipped under Resources/ (MoonSharp's Unity script loader asks for these).
+    public class TextAsset : Object
+    {
+        public string text { get; internal set; } = "";
+    }
+
     public static class Resources
     {
+        static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
+
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 
         public static Object Load(string path) => Load(path, typeof(Object));
 
         public static Object Load(string path, Type type)
         {
-            string file = Path.Combine(AppContext.BaseDirectory, "Resources", path);
+            string file = Path.Combine(Root, path);
             string dir = Path.GetDirectoryName(file);
-            if (!Directory.Exists(dir) || !Directory.GetFiles(dir).Any(f => Path.GetFileNameWithoutExtension(f) == Path.GetFileName(file)))
+            if (!Directory.Exists(dir))
                 return null;
+            string found = Directory.GetFiles(dir).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == Path.GetFileName(file));
+            return found == null ? null : Blank(found, path, type);
+        }
+
+        public static Object[] LoadAll(string path, Type type)
+        {
+            string dir = Path.Combine(Root, path);
+            if (!Directory.Exists(dir))
+                return (Object[])Array.CreateInstance(type, 0);
+            string[] files = Directory.GetFiles(dir, "*", SearchOption.AllDirectories);
+            var assets = (Object[])Array.CreateInstance(type, files.Length);
+            for (int i = 0; i < files.Length; i++)
+                assets[i] = Blank(files[i], Path.GetFileNameWithoutExtension(files[i]), type);
+            return assets;
+        }
+
+        // A blank asset of the asked type standing for the file (text assets get the file's text).
+        static Object Blank(string file, string name, Type type)
+        {
             Object asset;
             if (type == typeof(Sprite))
                 asset = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
             else if (type == typeof(Texture2D))
                 asset = new Texture2D(1, 1);
+            else if (type == typeof(TextAsset))
+                asset = new TextAsset { text = File.ReadAllText(file) };
             else
                 asset = (Object)Activator.CreateInstance(type, true);
-            asset.name = path;
+            asset.name = name;
             return asset;
         }
     }

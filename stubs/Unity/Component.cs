@@ -9,6 +9,7 @@ namespace UnityEngine
         internal GameObject gameObjectField;
         internal bool awoken, started, enableCalled;
         internal Func<Component, object>[] life;
+        internal sbyte ticks;
 
         public GameObject gameObject => gameObjectField;
         public Transform transform => gameObjectField.transform;

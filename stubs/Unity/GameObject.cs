@@ -30,7 +30,14 @@ namespace UnityEngine
         public Transform transform => (Transform)components[0];
         public GameObject gameObject => this;
         public bool activeSelf => activeSelfField;
-        public bool activeInHierarchy => activeSelfField && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        public bool activeInHierarchy
+        {
+            get
+            {
+                Transform p = ((Transform)components[0]).parentField;
+                return activeSelfField && (p is null || p.gameObjectField.activeInHierarchy);
+            }
+        }
         internal bool live => !isAsset && !destroyed;
 
         public bool CompareTag(string tag) => this.tag == tag;

@@ -29,12 +29,12 @@ namespace UnityEngine
             get { return m_HasPath ? Vector3.Distance(transform.position, m_Destination) : 0f; }
         }
 
-        // Only an active, enabled agent takes a destination, as in Unity.
+        // Only an active, enabled agent takes a destination, as in Unity; it is taken onto the floor the agent walks on.
         public bool SetDestination(Vector3 target)
         {
             if (!isActiveAndEnabled)
                 return false;
-            m_Destination = target;
+            m_Destination = new Vector3(target.x, transform.position.y, target.z);
             m_HasPath = true;
             return true;
         }

@@ -48,7 +48,11 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null)
+            if (go == null)
+                return;
+            if (go.transform.parent != null)
+                Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
+            else
                 go.keepOnLoad = true;
         }
 

@@ -391,6 +391,7 @@ public static class Scenes
         var model = Make("Model", c.transform, Vector3.zero);
         model.AddComponent<Animator>();
         model.AddComponent<CustomerFootstepDelegator>();
+        Add<PlebSounds>(model, ("plebAudioSource", Source(model)), ("plebFootstepSounds", Clips("PlebStep")));
         return c;
     }
 

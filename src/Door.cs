@@ -17,7 +17,7 @@ public class Door : MonoBehaviour
     [SerializeField] private AnimationCurve closeCurve;
 
     /// <summary>
-    /// -1 marks closed and 0 marks a swing in progress. While it is 0, both Open and Close refuse.
+    /// -1 marks closed, 1 open and 0 a swing in progress. While it is 0, both Open and Close refuse.
     /// </summary>
     public int doorState { get; private set; }
 
@@ -72,6 +72,7 @@ public class Door : MonoBehaviour
 
         // Snaps to the curve's end value, because the loop exits before delta reaches exactly 1.
         doorHinge.transform.localRotation = Quaternion.Euler(0f, Mathf.LerpUnclamped(closedAngle, openAngle, openCurve.Evaluate(1f)), 0f);
+        doorState = 1;
     }
 
     IEnumerator _Close()
@@ -88,6 +89,7 @@ public class Door : MonoBehaviour
         }
 
         doorHinge.transform.localRotation = Quaternion.Euler(0f, Mathf.LerpUnclamped(openAngle, closedAngle, closeCurve.Evaluate(1f)), 0f);
+        doorState = -1;
     }
     #endregion Animations
 }

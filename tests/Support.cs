@@ -1,4 +1,4 @@
-// Shared test setup: serial tests and a clean engine per test; Play drives the start's scenes by commands.
+// Shared test setup: serial tests, a clean engine per test, and a driver for the start's scenes by commands.
 using System;
 using System.IO;
 using UnityEngine;
@@ -9,6 +9,9 @@ public static class Support
 {
     static StringWriter log = new StringWriter();
 
+    // Everything printed and logged since the game was booted.
+    public static string Output => log.ToString();
+
     public static void Fresh()
     {
         Engine.Reset();
@@ -17,10 +20,18 @@ public static class Support
         Application.persistentDataPath = dir;
     }
 
-    // A fresh game from the start's boot scene, then the commands; returns what they printed and logged.
+    // A fresh game from the boot scene, then the commands; returns what they printed and logged.
     public static string Play(params string[] commands)
     {
         Fresh();
+        return Boot(commands);
+    }
+
+    // Starts the game as the start does (keeping the data folder), then the commands.
+    public static string Boot(params string[] commands)
+    {
+        Engine.Reset();
+        UnityEngine.Random.InitState(1);
         log = new StringWriter();
         Console.SetOut(log);
         Scenes.Register();

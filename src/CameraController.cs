@@ -95,7 +95,10 @@ public class CameraController : MonoBehaviour
 
 			//Sums the lengths of the rail segments, point to point.  This is used to calculate progress
 			float distance = 0.0f;
-			for (int i = 1; i < railPoints.Length; i++) distance += Vector3.Distance(railPoints[i - 1], railPoints[i]);
+			for (int i = 1; i < railPoints.Length; i++)
+			{
+				distance += Vector3.Distance(railPoints[i - 1], railPoints[i]);
+			}
 
 			//The time we expect the camera to pan in seconds
 			float expectedTime = distance / panSpeed;

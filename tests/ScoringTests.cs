@@ -102,4 +102,27 @@ public class ScoringTests
         Assert.InRange(some, 0.01f, 0.99f);
         Assert.Equal(1f, ColorComplexityEvaluator.Create(Tex(8, palette)).CalculateColorComplexity(palette));
     }
+
+    [Fact]
+    public void LuaVerdictRejectsPoorOrOverpricedPicturesAndBuysGoodOnesAtTheirWorth()
+    {
+        Support.Fresh();
+        var persona = new GameObject("Customer").AddComponent<AICustomerPersona>();
+        Engine.Frame();   // Start loads the script
+        Painting painting = Painting.Create(new Mesh());
+        painting.Finalize(new StrokeRecorder(), new[] { Color.red }, Tex(256, Color.white));   // the easel's blank canvas
+        var spot = new GameObject("Spot").AddComponent<PaintingContainer>();
+        spot.PutPainting(painting);
+        Assert.Equal(0f, painting.score.originality, 3);   // a blank canvas is like the shipped one
+        var poor = persona.EvaluatePainting(spot);
+        Assert.False(poor.buying);
+        Assert.Contains(poor.dialogue, new[] { "Hmm, not for me.", "My cat paints better.", "Is this even finished?" });
+
+        painting.score = new PaintingScore { originality = 1, colorComplexity = 1, brushLength = 1, brushTime = 1, brushStrokes = 20, truePrice = 50, price = 50 };
+        Assert.True(persona.EvaluatePainting(spot).buying);
+        painting.score.price = 500;
+        var dear = persona.EvaluatePainting(spot);
+        Assert.False(dear.buying);
+        Assert.Contains(dear.dialogue, new[] { "Way too expensive!", "At that price? No thanks.", "Nice, but I'm not made of money." });
+    }
 }

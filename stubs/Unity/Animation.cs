@@ -20,11 +20,8 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) { floats[name] = value; }
         public float GetFloat(string name) { return floats.TryGetValue(name, out float v) ? v : 0f; }
-        public void SetInteger(string name, int value) { ints[name] = value; }
-        public int GetInteger(string name) { return ints.TryGetValue(name, out int v) ? v : 0; }
         public void SetBool(string name, bool value) { bools[name] = value; }
         public void SetTrigger(string name) { triggers.Add(name); }
-        public void ResetTrigger(string name) { triggers.Remove(name); }
 
         // A trigger reads as true while it is set and not yet consumed.
         public bool GetBool(string name)

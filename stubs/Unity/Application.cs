@@ -33,7 +33,6 @@ namespace UnityEngine
         }
 
         public static string streamingAssetsPath => AppContext.BaseDirectory + "StreamingAssets";
-        public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
         public static bool isPlaying => true;
 
         public static void Quit() => Engine.quitRequested = true;
@@ -69,7 +68,6 @@ namespace UnityEngine
         public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Log("Error: " + message);
         public static void LogError(object message, Object context) => LogError(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
 
         // Drawing gizmo lines is editor-only; the player shows nothing.
         public static void DrawLine(Vector3 start, Vector3 end) { }

@@ -25,7 +25,6 @@ namespace UnityEngine
         public float pitch = 1f;
         public bool loop;
         public bool playOnAwake = true;
-        public AudioMixerGroup outputAudioMixerGroup;
 
         bool m_Playing;
         float m_Time;

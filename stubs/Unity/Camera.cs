@@ -8,7 +8,6 @@ namespace UnityEngine
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
-        public bool orthographic;
         public DepthTextureMode depthTextureMode;
 
         // The first enabled camera on an active object tagged MainCamera.

@@ -88,9 +88,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector4 GetColumn(int i) => new Vector4(this[0, i], this[1, i], this[2, i], this[3, i]);
-        public Vector4 GetRow(int i) => new Vector4(this[i, 0], this[i, 1], this[i, 2], this[i, 3]);
-
         public static Matrix4x4 Translate(Vector3 v)
         {
             Matrix4x4 m = identity;
@@ -117,88 +114,6 @@ namespace UnityEngine
         }
 
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) => Translate(pos) * Rotate(q) * Scale(s);
-
-        // Unity's camera projection (OpenGL convention, view space looks down -z).
-        public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
-        {
-            float f = 1f / (float)Math.Tan(fov * Mathf.Deg2Rad * 0.5f);
-            Matrix4x4 m = new Matrix4x4();
-            m.m00 = f / aspect;
-            m.m11 = f;
-            m.m22 = (zFar + zNear) / (zNear - zFar);
-            m.m23 = 2f * zFar * zNear / (zNear - zFar);
-            m.m32 = -1f;
-            return m;
-        }
-
-        public Matrix4x4 transpose
-        {
-            get
-            {
-                Matrix4x4 t = new Matrix4x4();
-                for (int r = 0; r < 4; r++)
-                    for (int c = 0; c < 4; c++)
-                        t[r, c] = this[c, r];
-                return t;
-            }
-        }
-
-        public Matrix4x4 inverse => Inverse(this);
-
-        // Gauss-Jordan elimination with partial pivoting; a singular matrix gives zero.
-        public static Matrix4x4 Inverse(Matrix4x4 m)
-        {
-            double[,] a = new double[4, 8];
-            for (int r = 0; r < 4; r++)
-            {
-                for (int c = 0; c < 4; c++) a[r, c] = m[r, c];
-                a[r, 4 + r] = 1.0;
-            }
-            for (int col = 0; col < 4; col++)
-            {
-                int pivot = col;
-                for (int r = col + 1; r < 4; r++)
-                    if (Math.Abs(a[r, col]) > Math.Abs(a[pivot, col])) pivot = r;
-                if (Math.Abs(a[pivot, col]) < 1e-12) return zero;
-                if (pivot != col)
-                {
-                    for (int c = 0; c < 8; c++) (a[col, c], a[pivot, c]) = (a[pivot, c], a[col, c]);
-                }
-                double p = a[col, col];
-                for (int c = 0; c < 8; c++) a[col, c] /= p;
-                for (int r = 0; r < 4; r++)
-                {
-                    if (r == col || a[r, col] == 0.0) continue;
-                    double factor = a[r, col];
-                    for (int c = 0; c < 8; c++) a[r, c] -= factor * a[col, c];
-                }
-            }
-            Matrix4x4 inv = new Matrix4x4();
-            for (int r = 0; r < 4; r++)
-                for (int c = 0; c < 4; c++)
-                    inv[r, c] = (float)a[r, 4 + c];
-            return inv;
-        }
-
-        public Vector3 MultiplyPoint(Vector3 p)
-        {
-            float x = m00 * p.x + m01 * p.y + m02 * p.z + m03;
-            float y = m10 * p.x + m11 * p.y + m12 * p.z + m13;
-            float z = m20 * p.x + m21 * p.y + m22 * p.z + m23;
-            float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-            w = 1f / w;
-            return new Vector3(x * w, y * w, z * w);
-        }
-
-        public Vector3 MultiplyPoint3x4(Vector3 p) => new Vector3(
-            m00 * p.x + m01 * p.y + m02 * p.z + m03,
-            m10 * p.x + m11 * p.y + m12 * p.z + m13,
-            m20 * p.x + m21 * p.y + m22 * p.z + m23);
-
-        public Vector3 MultiplyVector(Vector3 v) => new Vector3(
-            m00 * v.x + m01 * v.y + m02 * v.z,
-            m10 * v.x + m11 * v.y + m12 * v.z,
-            m20 * v.x + m21 * v.y + m22 * v.z);
 
         public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
         {

@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         public float speed = 3.5f;
         public float angularSpeed = 120f;
-        public float acceleration = 8f;
         public float stoppingDistance;
         public float radius = 0.5f;
         public bool isStopped;
@@ -50,13 +49,6 @@ namespace UnityEngine
             transform.position += offset;
         }
 
-        public bool Warp(Vector3 newPosition)
-        {
-            transform.position = newPosition;
-            ResetPath();
-            return true;
-        }
-
         // A disabled agent leaves the navmesh and loses its path.
         void OnDisable()
         {
@@ -92,6 +84,5 @@ namespace UnityEngine
 
     public class NavMeshObstacle : Behaviour
     {
-        public bool carving;
     }
 }

@@ -4,7 +4,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         [SerializeField] bool m_Enabled = true;
-        public bool isTrigger;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
     }
@@ -94,11 +93,6 @@ namespace UnityEngine
         public static int NameToLayer(string layerName)
         {
             return System.Array.IndexOf(names, layerName);
-        }
-
-        public static string LayerToName(int layer)
-        {
-            return layer >= 0 && layer < 32 ? names[layer] ?? "" : "";
         }
 
         public static int GetMask(params string[] layerNames)

@@ -9,7 +9,6 @@ namespace UnityEngine
     public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
     public enum HorizontalWrapMode { Wrap = 0, Overflow = 1 }
-    public enum VerticalWrapMode { Truncate = 0, Overflow = 1 }
 
     public class Texture : Object
     {
@@ -98,12 +97,6 @@ namespace UnityEngine
                 throw new System.InvalidOperationException("SetPixels: array size does not match the texture size.");
             for (int i = 0; i < pixels.Length; i++)
                 pixels[i] = Store(colors[i]);
-        }
-
-        public Color32[] GetPixels32()
-        {
-            CheckReadable();
-            return (Color32[])pixels.Clone();
         }
 
         public void SetPixels32(Color32[] colors)
@@ -228,10 +221,6 @@ namespace UnityEngine
         public void SetTexture(string name, Texture value) { textures[name] = value; }
         public Texture GetTexture(string name) { return textures.TryGetValue(name, out Texture v) ? v : null; }
 
-        public bool HasProperty(string name)
-        {
-            return floats.ContainsKey(name) || colors.ContainsKey(name) || textures.ContainsKey(name);
-        }
     }
 
     public class Renderer : Component

@@ -4,15 +4,13 @@ namespace UnityEngine
     public static class Time
     {
         internal static double timeD;
-        static double unscaled, levelLoad;
+        static double levelLoad;
         static float scale = 1;
 
         public static float time => (float)timeD;
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float unscaledTime => (float)unscaled;
         public static float timeSinceLevelLoad => (float)(timeD - levelLoad);
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; private set; }
 
         public static float timeScale
@@ -25,7 +23,6 @@ namespace UnityEngine
         {
             frameCount++;
             unscaledDeltaTime = frame;
-            unscaled += frame;
             deltaTime = frame * scale;
             timeD += deltaTime;
         }
@@ -34,7 +31,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            timeD = unscaled = levelLoad = 0;
+            timeD = levelLoad = 0;
             scale = 1;
             deltaTime = unscaledDeltaTime = 0;
             frameCount = 0;

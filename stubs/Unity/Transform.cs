@@ -51,8 +51,6 @@ namespace UnityEngine
             }
         }
 
-        public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
-
         public Vector3 TransformPoint(Vector3 p)
         {
             Vector3 inParent = localPosition + localRot * Vector3.Scale(scale, p);
@@ -67,9 +65,6 @@ namespace UnityEngine
 
         Vector3 Unscale(Vector3 v)
             => new Vector3(scale.x == 0 ? 0 : v.x / scale.x, scale.y == 0 ? 0 : v.y / scale.y, scale.z == 0 ? 0 : v.z / scale.z);
-
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
         public void SetParent(Transform p) => SetParent(p, true);
 
@@ -114,27 +109,6 @@ namespace UnityEngine
             foreach (Transform c in children.ToArray())
                 c.SetParent(null, true);
         }
-
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.parentField)
-                if (t == p)
-                    return true;
-            return false;
-        }
-
-        public int GetSiblingIndex() => parentField == null ? 0 : parentField.children.IndexOf(this);
-
-        public void SetSiblingIndex(int index)
-        {
-            if (parentField == null)
-                return;
-            parentField.children.Remove(this);
-            parentField.children.Insert(Mathf.Clamp(index, 0, parentField.children.Count), this);
-        }
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         public void Rotate(Vector3 eulers) => localRot = localRot * Quaternion.Euler(eulers);
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));

@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         public RenderMode renderMode = RenderMode.ScreenSpaceOverlay;
         public float scaleFactor = 1f;
-        public int sortingOrder;
 
         public bool isRootCanvas
         {
@@ -70,10 +69,6 @@ namespace UnityEngine
             return true;
         }
 
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam = null)
-        {
-            return ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out Vector2 local) && rect.rect.Contains(local);
-        }
     }
 }
 
@@ -83,7 +78,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] Color m_Color = Color.white;
         [SerializeField] Material m_Material;
-        public bool raycastTarget = true;
 
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
         public RectTransform rectTransform { get { return transform as RectTransform; } }
@@ -113,8 +107,6 @@ namespace UnityEngine.UI
         public float lineSpacing = 1f;
         public bool supportRichText = true;
         public HorizontalWrapMode horizontalOverflow = HorizontalWrapMode.Wrap;
-        public VerticalWrapMode verticalOverflow = VerticalWrapMode.Truncate;
-        public bool resizeTextForBestFit;
 
         public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
     }
@@ -123,17 +115,13 @@ namespace UnityEngine.UI
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
 
-        [SerializeField] float m_FillAmount = 1f;
         public Sprite sprite;
         public Type type = Type.Simple;
-
-        public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
     }
 
     public class RawImage : MaskableGraphic
     {
         public Texture texture;
-        public Rect uvRect = new Rect(0f, 0f, 1f, 1f);
     }
 
     public class Selectable : Behaviour
@@ -153,16 +141,13 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         public class OnChangeEvent : UnityEvent<string> { }
-        public class SubmitEvent : UnityEvent<string> { }
 
         [SerializeField] string m_Text = "";
         [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-        [SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
         public Text textComponent;
         public int characterLimit;
 
         public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
 
         // A changed text is cut to characterLimit, shown on textComponent and reported through onValueChanged.
         public string text
@@ -190,31 +175,21 @@ namespace UnityEngine.UI
 
         [SerializeField] float m_MinValue;
         [SerializeField] float m_MaxValue = 1f;
-        [SerializeField] bool m_WholeNumbers;
         [SerializeField] float m_Value;
         [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
         public Direction direction = Direction.LeftToRight;
 
         public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
-        // Changing the range or rounding re-applies the value (and reports it if that changes it), as Unity does.
+        // Changing the range re-applies the value (and reports it if that changes it), as Unity does.
         public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }
         public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
-        public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value); } }
 
         public float value { get { return m_Value; } set { Set(value); } }
-
-        public float normalizedValue
-        {
-            get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, m_Value); }
-            set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
-        }
 
         void Set(float input)
         {
             float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
-            if (m_WholeNumbers)
-                v = Mathf.Round(v);
             if (v == m_Value)
                 return;
             m_Value = v;
@@ -226,7 +201,6 @@ namespace UnityEngine.UI
     {
         public Color effectColor = new Color(0f, 0f, 0f, 0.5f);
         public Vector2 effectDistance = new Vector2(1f, -1f);
-        public bool useGraphicAlpha = true;
     }
 
     public class Outline : Shadow { }

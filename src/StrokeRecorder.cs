@@ -58,11 +58,11 @@ public class StrokeRecorder
             strokes.Sort((Stroke x, Stroke y) => {
                return x.distance.CompareTo(y.distance);
             });
-            results.medianLength = (strokes[strokes.Count / 2].distance + strokes[Mathf.CeilToInt(strokes.Count / 2)].distance) / 2f;
+            results.medianLength = (strokes[(strokes.Count - 1) / 2].distance + strokes[strokes.Count / 2].distance) / 2f;
             strokes.Sort((Stroke x, Stroke y) => {
                return x.time.CompareTo(y.time);
             });
-            results.medianTime = (strokes[strokes.Count / 2].time + strokes[Mathf.CeilToInt(strokes.Count / 2)].time) / 2f;
+            results.medianTime = (strokes[(strokes.Count - 1) / 2].time + strokes[strokes.Count / 2].time) / 2f;
         }
         else {
             results.medianLength = 0f;

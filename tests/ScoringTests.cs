@@ -38,8 +38,8 @@ public class ScoringTests
         Draw(rec, 8, 0, 100);
         r = rec.CalculateResults();
         Assert.Equal(4, r.nStrokes);
-        Assert.Equal(40f, r.medianLength, 3);           // an even count takes the upper middle
-        Assert.Equal(6 / 30f, r.medianTime, 3);
+        Assert.Equal(34f, r.medianLength, 3);           // an even count averages its two middle strokes
+        Assert.Equal(5 / 30f, r.medianTime, 3);
     }
 
     [Fact]

@@ -21,6 +21,7 @@ public class GameManager : MonoBehaviour
     [SerializeField]
     private Sprite victoryProgressSprite;
     private UISystem.Panel prevPanelStates;
+    private float prevTimeScale;
 
     void Start()
     {
@@ -41,6 +42,7 @@ public class GameManager : MonoBehaviour
     public void Pause()
     {
         // Time scale zero stops the day clock, because it advances by Time.deltaTime.
+        prevTimeScale = Time.timeScale;
         Time.timeScale = 0f;
         // Panel flags are saved so that Unpause can restore what was showing.
         prevPanelStates = UISystem.instance.panelStates;
@@ -51,8 +53,8 @@ public class GameManager : MonoBehaviour
 
     public void Unpause()
     {
-        // Restores normal speed; any other time scale active before the pause is not kept.
-        Time.timeScale = 1f;
+        // Restores the time scale that ran before the pause (sleep speed, or frozen after the game ended).
+        Time.timeScale = prevTimeScale;
         UISystem.instance.SetPanelsToShow(prevPanelStates);
         paused = !paused;
     }

@@ -216,11 +216,14 @@ public class AICustomerController : MonoBehaviour
 
     private class TakePaintingState : AgentStateSequence {
         private Transform   target;
+        private Painting    painting;
         private AIContext   aiContext;
 
         public TakePaintingState(Transform target, AIContext aiContext) : base()
         {
             this.target = target;
+            // The painting judged now is the one bought, if it is still on its spot then.
+            painting = target.GetComponent<PaintingContainer>().painting;
             this.aiContext = aiContext;
         }
         
@@ -235,6 +238,9 @@ public class AICustomerController : MonoBehaviour
 
         public override void OnEnter(Context context)
         {
+            // Sold to another customer, trashed or replaced meanwhile: nothing is bought.
+            if (painting == null || target.GetComponent<PaintingContainer>().painting != painting) return;
+
             // Tells every receiver under the register that a painting sold before the painting is
             // removed from its container.
             FindObjectOfType<InteractableRegister>().BroadcastMessage("OnPaintingSold", SendMessageOptions.DontRequireReceiver);

@@ -118,11 +118,11 @@ public static class Scenes
         Stretch((RectTransform)Button(name, panel, Vector2.zero, Vector2.zero, Send(panel.gameObject, "OnClickOutsideUI")).transform);
     }
 
-    // Slider with its pivot on the bottom-left corner (SliderExtra measures from it).
+    // Slider with its pivot in the middle, as Unity makes them; pos is its bottom-left corner.
     static Slider MakeSlider(string name, Transform parent, Vector2 pos, Vector2 size, float min, float max, float value,
         Slider.Direction direction, params System.Action<Slider>[] onChange)
     {
-        var go = UI(name, parent, pos, size, Vector2.zero).gameObject;
+        var go = UI(name, parent, pos + size / 2, size, new Vector2(0.5f, 0.5f)).gameObject;
         var slider = go.AddComponent<Slider>();
         go.AddComponent<SliderExtra>();
         slider.direction = direction;
@@ -359,9 +359,9 @@ public static class Scenes
         Painter();
         Look(Make("Camera Rest", null, new Vector3(0, 6, -8)), new Vector3(0, 0.5f, 0.5f)).AddComponent<InitialCameraPanTrigger>();
 
-        // Corners in the order whose edge normals point inwards, so ConstrainToBounds pulls outside points back in.
+        // Corners in the order whose edge normals point outwards, the side ConstrainToBounds pulls points back from.
         var bounds = Make("Placement Bounds", null, Vector3.zero);
-        foreach (var (x, z) in new[] { (-4, -4), (-4, 4), (4, 4), (4, -4) })
+        foreach (var (x, z) in new[] { (-4, -4), (4, -4), (4, 4), (-4, 4) })
             Make("Corner", bounds.transform, new Vector3(x, 0, z));
         bounds.AddComponent<PaintingPlacementBoundingBox>();
 

@@ -197,9 +197,10 @@ public class AgentCustomState : AgentActionSystem.State
 public class AgentCoroutineState : AgentActionSystem.State
 {
 	/// <summary>
-	/// Kept so that leaving the state early can stop the host coroutine.
+	/// Kept so that leaving the state early can stop the host coroutine and the inner routine it started.
 	/// </summary>
 	private Coroutine routine;
+	private Coroutine innerRoutine;
 	private bool finished = false;
 
 	protected AgentCoroutineState() { }
@@ -216,7 +217,7 @@ public class AgentCoroutineState : AgentActionSystem.State
 	/// </summary>
 	private IEnumerator CoroutineHost(Context context)
 	{
-		yield return context.stateMachine.StartCoroutine(Coroutine(context));
+		yield return innerRoutine = context.stateMachine.StartCoroutine(Coroutine(context));
 		finished = true;
 	}
 
@@ -238,6 +239,7 @@ public class AgentCoroutineState : AgentActionSystem.State
 		// Marked finished before stopping, so a stale LateUpdate cannot keep the state alive.
 		finished = true;
 		context.stateMachine.StopCoroutine(routine);
+		context.stateMachine.StopCoroutine(innerRoutine);
 	}
 }
 #endregion

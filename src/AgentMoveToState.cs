@@ -24,8 +24,9 @@ public class AgentMoveToState : AgentActionSystem.State {
 			}
 		}
 		
-		// With no path, such as an unreachable target, the state ends instead of waiting forever.
-		return context.navAgent.hasPath;
+		// With no path and none being computed, such as an unreachable target, the state ends
+		// instead of waiting forever.
+		return context.navAgent.hasPath || context.navAgent.pathPending;
 	}
 
     public override void OnEnter(AgentActionSystem.State.Context context)

@@ -74,7 +74,7 @@ public class PaintingInspectorUI : MonoBehaviour
         priceText.text = session.container.painting.score.price.ToString();
         priceSlider.value = session.container.painting.score.price;
         // Passes the true price to the slider shader as a fraction of the slider range.
-        priceSlider.transform.Find("Background").GetComponent<Image>().material.SetFloat("_SweetSpot", (session.container.painting.score.truePrice - priceSlider.minValue) / priceSlider.maxValue);
+        priceSlider.transform.Find("Background").GetComponent<Image>().material.SetFloat("_SweetSpot", (session.container.painting.score.truePrice - priceSlider.minValue) / (priceSlider.maxValue - priceSlider.minValue));
     }
 
     void OnClickOutsideUI()

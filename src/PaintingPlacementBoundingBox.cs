@@ -83,7 +83,8 @@ public class PaintingPlacementBoundingBox : MonoBehaviour {
 			foreach (BoundsNode pair in bounds) {
 				Vector3 oldPoint = point;
 				Vector3 bdToPos = point - pair.position;
-				if (Vector3.Dot (pair.boundsNormal, bdToPos.normalized) < 0) {
+				// Only a point outside this edge (on the positive side of its normal) is pulled back.
+				if (Vector3.Dot (pair.boundsNormal, bdToPos.normalized) > 0) {
 					Debug.DrawRay (point, -Vector3.Project (bdToPos, pair.boundsNormal));
 					Vector3 intersection;
 					// Lines are intersected relative to the point, so the intersection is added as

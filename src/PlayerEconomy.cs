@@ -43,10 +43,10 @@ public class PlayerEconomy : MonoBehaviour {
 		{
 			paintingsSold++;
 			totalPaintingSoldValue += money;
+			// GameManager receives OnPaintingSold for sales only.
+			GameManager.inst.SendMessage ("OnPaintingSold");
 		}
         playerBudget.AddBalanceItem(category, name, money);
-		// GameManager receives OnPaintingSold on every call, whatever the category.
-		GameManager.inst.SendMessage ("OnPaintingSold");
 	}
 
 	//Resets the Playerbudget

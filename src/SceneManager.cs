@@ -107,7 +107,7 @@ public class SceneManager : MonoBehaviour
     {
         // The curtains close completely before the load, so the scene swap stays hidden.
         yield return StartCoroutine(CloseCurtains());
-        UnityEngine.SceneManagement.SceneManager.LoadScene("demo");
+        UnityEngine.SceneManagement.SceneManager.LoadScene(name);
         yield return StartCoroutine(OpenCurtains());
     }
     #endregion Public Methods

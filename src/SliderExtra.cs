@@ -31,21 +31,21 @@ public class SliderExtra : MonoBehaviour {
 					Debug.Log ((localPoint.y*t.sizeDelta.y / canvas.scaleFactor));
 					switch (slider.direction) {
 					case Slider.Direction.BottomToTop:
-						// localPoint is measured from the pivot. The fraction is the distance from
-						// the bottom or left edge only when the pivot sits on that edge. For
+						// localPoint is measured from the pivot, so the rect's bottom or left edge
+						// (rect.y or rect.x) is taken off to get the distance from that edge. For
 						// example, a click 30 units up a 120-high slider gives 0.25. Lerp clamps
 						// the fraction to 0..1.
-						slider.value = Mathf.Lerp (slider.minValue, slider.maxValue, localPoint.y / t.rect.height);
+						slider.value = Mathf.Lerp (slider.minValue, slider.maxValue, (localPoint.y - t.rect.y) / t.rect.height);
 						break;
 					case Slider.Direction.TopToBottom:
-						slider.value = Mathf.Lerp (slider.minValue, slider.maxValue, 1f - localPoint.y / t.rect.height);
+						slider.value = Mathf.Lerp (slider.minValue, slider.maxValue, 1f - (localPoint.y - t.rect.y) / t.rect.height);
 						break;
 						
 					case Slider.Direction.LeftToRight:
-						slider.value = Mathf.Lerp (slider.minValue, slider.maxValue, localPoint.x / t.rect.width);
+						slider.value = Mathf.Lerp (slider.minValue, slider.maxValue, (localPoint.x - t.rect.x) / t.rect.width);
 						break;
 					case Slider.Direction.RightToLeft:
-						slider.value = Mathf.Lerp (slider.minValue, slider.maxValue, 1f - localPoint.x / t.rect.width);
+						slider.value = Mathf.Lerp (slider.minValue, slider.maxValue, 1f - (localPoint.x - t.rect.x) / t.rect.width);
 						break;
 					}
 				}

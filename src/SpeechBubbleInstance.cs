@@ -30,7 +30,7 @@ public class SpeechBubbleInstance : NotificationInstance {
 	// Use this for initialization
 	void Start () {
 		// Starts as the opposite of inWorld, so the first frame of PlaySequence sees a change and
-		// hides the world bubble.
+		// shows or hides the world bubble to match the mode.
 		this.inWorldLast = !this.inWorld;
 	}
 	
@@ -62,9 +62,9 @@ public class SpeechBubbleInstance : NotificationInstance {
 			// popupTime. With duration 5 and popupTime 0.5, at t=4.75 the curve is sampled at 0.5.
 			float delta = popupCurve.Evaluate(Mathf.Clamp01((Time.time - startTime) / popupTime) * (1.0f - Mathf.Clamp01((Time.time- startTime - base.duration + popupTime) / popupTime)));
 
-			// Remove world bubble immidietely if mode changed
+			// Show or hide world bubble immidietely if mode changed
 			if (this.inWorldLast != this.inWorld) {
-				this.worldBubble.gameObject.SetActive(false);
+				this.worldBubble.gameObject.SetActive(this.inWorld);
 				this.inWorldLast = this.inWorld;
 			}
 

@@ -191,6 +191,14 @@ public class AgentActionTests
         Assert.InRange(frames, 15, 17);
         Frames(2);
         Assert.Equal("T+ T- T+", Log);
+
+        // Left early, under a state pushed on top, its routine stops with it.
+        var left = new Waiter();
+        sys.PushObjective(left);
+        Engine.Frame();
+        sys.PushObjective(new Probe("U", log));
+        Frames(30);
+        Assert.False(left.routineDone);
     }
 
     [Fact]

@@ -65,6 +65,7 @@ public class ApiTests
             probesCoeff = new[] { sh },
             reflectionProbes = new[] { light.gameObject.AddComponent<ReflectionProbe>() },
             reflectionProbesBakedTextures = new[] { new Cubemap() },
+            lightmapCoords = new[] { new LightmapCoordinates { renderer = renderer, index = 2 } },
         };
         var copy = cfg.Duplicate();
         Assert.Equal("Night_copy", copy.name);
@@ -74,6 +75,7 @@ public class ApiTests
             (cfg.lightsToPowerOn, copy.lightsToPowerOn), (cfg.lightsToPowerOff, copy.lightsToPowerOff),
             (cfg.objectsToEnable, copy.objectsToEnable), (cfg.objectsToDisable, copy.objectsToDisable),
             (cfg.reflectionProbes, copy.reflectionProbes), (cfg.reflectionProbesBakedTextures, copy.reflectionProbesBakedTextures),
+            (cfg.lightmapCoords, copy.lightmapCoords),
         };
         foreach (var (a, b) in lists)
         {

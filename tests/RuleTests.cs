@@ -121,24 +121,21 @@ public class RuleTests
     public void PlacementBoundsHoldPointsInsideAcrossEveryEdge()
     {
         Support.Fresh();
-        // Corners clockwise seen from above: the order ConstrainToBounds holds points inside with.
+        // Corners counter-clockwise seen from above: InBounds and ConstrainToBounds agree on the inside.
         var box = new GameObject("bounds").AddComponent<PaintingPlacementBoundingBox>();
-        foreach (var (x, z) in new[] { (-1, -1), (-1, 1), (1, 1), (1, -1) })
-            At("corner", box.transform, new Vector3(x, 0, z));
-        // The other way round InBounds says inside.
-        var ccw = new GameObject("ccw").AddComponent<PaintingPlacementBoundingBox>();
         foreach (var (x, z) in new[] { (-1, -1), (1, -1), (1, 1), (-1, 1) })
-            At("corner", ccw.transform, new Vector3(x, 0, z));
+            At("corner", box.transform, new Vector3(x, 0, z));
         Engine.Frame();
 
-        Assert.True(ccw.InBounds(new Vector3(0.5f, 0, -0.5f)));
-        Assert.False(ccw.InBounds(new Vector3(0, 0, -1.5f)));
-        Assert.False(ccw.InBounds(new Vector3(-1.5f, 0, 0)));
+        Assert.True(box.InBounds(new Vector3(0.5f, 0, -0.5f)));
+        Assert.False(box.InBounds(new Vector3(0, 0, -1.5f)));
+        Assert.False(box.InBounds(new Vector3(-1.5f, 0, 0)));
         Near(new Vector3(0.3f, 0, 0.2f), box.ConstrainToBounds(new Vector3(0.3f, 0, 0.2f)));
         Near(new Vector3(1, 0, 0), box.ConstrainToBounds(new Vector3(3, 0, 0)));
         Near(new Vector3(-0.5f, 0, 1), box.ConstrainToBounds(new Vector3(-1, 0, 2)));
-        // The edge closing the loop (last corner back to the first).
         Near(new Vector3(0, 0, -1), box.ConstrainToBounds(new Vector3(0, 0, -3)));
+        // The edge closing the loop (last corner back to the first).
+        Near(new Vector3(-1, 0, 0), box.ConstrainToBounds(new Vector3(-3, 0, 0)));
     }
 
     [Fact]

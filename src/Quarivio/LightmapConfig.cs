@@ -61,6 +61,8 @@ namespace Quarivio
             config.objectsToDisable = new List<Renderer>(objectsToDisable).ToArray();
             config.reflectionProbes = new List<ReflectionProbe>(reflectionProbes).ToArray();
             config.reflectionProbesBakedTextures = new List<Cubemap>(reflectionProbesBakedTextures).ToArray();
+            // lightmapCoords may be null, since the constructor leaves it unset.
+            config.lightmapCoords = lightmapCoords == null ? null : new List<LightmapCoordinates>(lightmapCoords).ToArray();
 
 
             // Each coefficient set is copied through its own Duplicate rather than shared.

@@ -247,26 +247,26 @@ public class AICustomerController : MonoBehaviour
 
             // The painting is taken out of the container before the notification, analytics and
             // income, all of which read its score.
-            Painting biggerTake = target.GetComponent<PaintingContainer>().TakePainting();
+            Painting soldPainting = target.GetComponent<PaintingContainer>().TakePainting();
 
-            var speechBubble = UISystem.instance.speechManager.CreateTimedNotification("Transaction", biggerTake.score.name + " has sold for:\n" + biggerTake.score.price + "€", 6f, 
+            var notification = UISystem.instance.speechManager.CreateTimedNotification("Transaction", soldPainting.score.name + " has sold for:\n" + soldPainting.score.price + "€", 6f, 
 				InformationInstance.NotificationType.Info, 
-				Sprite.Create(biggerTake.source, new Rect(0, 0, biggerTake.source.width, biggerTake.source.height), Vector2.one*0.5f));
+				Sprite.Create(soldPainting.source, new Rect(0, 0, soldPainting.source.width, soldPainting.source.height), Vector2.one*0.5f));
 
-			speechBubble.StartCoroutine(speechBubble.PlaySequence(null));
+			notification.StartCoroutine(notification.PlaySequence(null));
 
 			UnityEngine.Analytics.Analytics.CustomEvent("paintingSold", 	
 				new System.Collections.Generic.Dictionary<string, object> {
-				{ "price", biggerTake.score.price },
-				{ "truePrice", biggerTake.score.truePrice },
-				{ "margin", biggerTake.score.price - biggerTake.score.truePrice},
+				{ "price", soldPainting.score.price },
+				{ "truePrice", soldPainting.score.truePrice },
+				{ "margin", soldPainting.score.price - soldPainting.score.truePrice},
 					{"customer", context.navAgent.gameObject.name}
 			});
 
 			// The sale price is credited to the player's economy before the painting object is
 			// destroyed.
-			Player.inst.economy.AddTransaction (biggerTake.score.price, "Paintings", biggerTake.score.name);
-            Destroy(biggerTake.gameObject);
+			Player.inst.economy.AddTransaction (soldPainting.score.price, "Paintings", soldPainting.score.name);
+            Destroy(soldPainting.gameObject);
             target = null;
         }
     }

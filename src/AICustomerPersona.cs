@@ -40,12 +40,12 @@ public class AICustomerPersona : MonoBehaviour
         // create scripting evaluation context
         paintingEvalScript = new Script();
         
-        Table myEnv = new Table(paintingEvalScript);
+        Table randomTable = new Table(paintingEvalScript);
         // The script reaches Unity's random through the random table as range for floats and
         // intrange for ints.
-        myEnv["range"] = (System.Func<float, float, float>)UnityEngine.Random.Range;
-        myEnv["intrange"] = (System.Func<int, int, int>)UnityEngine.Random.Range;
-        paintingEvalScript.Globals["random"] = myEnv;
+        randomTable["range"] = (System.Func<float, float, float>)UnityEngine.Random.Range;
+        randomTable["intrange"] = (System.Func<int, int, int>)UnityEngine.Random.Range;
+        paintingEvalScript.Globals["random"] = randomTable;
 
         // The Lua file is read from the StreamingAssets CES folder and runs once per customer,
         // each in its own Script instance.

@@ -127,13 +127,13 @@ public class CanvasPainterUI : MonoBehaviour
             }
             else
             {
-                Ray rayy = Camera.main.ScreenPointToRay(Input.mousePosition);
+                Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
                 // With no container under the cursor, the painting follows the point where the ray
                 // meets the plane at height 1.5.
-                if (Math3d.LinePlaneIntersection(out Vector3 point, rayy.origin, rayy.direction, Vector3.up, Vector3.up * 1.5f))
+                if (Math3d.LinePlaneIntersection(out Vector3 point, ray.origin, ray.direction, Vector3.up, Vector3.up * 1.5f))
                 {
                     point -= Vector3.up * 1.5f;
-                    Vector3 dir = (point - rayy.origin).normalized;
+                    Vector3 dir = (point - ray.origin).normalized;
                     Debug.DrawLine(Vector3.zero, point, Color.yellow);
                     Vector3 offset = dir / dir.y * 1.5f;
                     // The bounding box clamps the point at floor level; the 1.5 is added back

@@ -62,9 +62,9 @@ public class GameManager : MonoBehaviour
     public void Lose()
     {
         // Only containers holding a painting count as unsold stock.
-        PaintingContainer[] prs = FindObjectsOfType<PaintingContainer>().Where(v => v.painting != null).ToArray();
+        PaintingContainer[] occupiedContainers = FindObjectsOfType<PaintingContainer>().Where(v => v.painting != null).ToArray();
 
-        print(Player.inst.economy.averagePaintingPrice + ((float)prs.Sum(x => x.painting.score.price) / (prs.Length + Player.inst.economy.paintingsSold)));
+        print(Player.inst.economy.averagePaintingPrice + ((float)occupiedContainers.Sum(x => x.painting.score.price) / (occupiedContainers.Length + Player.inst.economy.paintingsSold)));
 
         // Propagate stats to Unity Analytics.
         string eventName = "gameOver";
@@ -73,7 +73,7 @@ public class GameManager : MonoBehaviour
             { "daysSurvived", (DayCycle.instance.today - DayCycle.instance.sceneStartDateTime).Days },
             { "victory", false },
             { "soldPaintingAvgPricing", Player.inst.economy.averagePaintingPrice },
-            { "unsoldPaintingAvgPricing", Player.inst.economy.averagePaintingPrice + ((float)prs.Sum(x => x.painting.score.price) / prs.Length) }
+            { "unsoldPaintingAvgPricing", Player.inst.economy.averagePaintingPrice + ((float)occupiedContainers.Sum(x => x.painting.score.price) / occupiedContainers.Length) }
         };
         Analytics.CustomEvent(eventName, eventProperties);
 
@@ -85,8 +85,8 @@ public class GameManager : MonoBehaviour
 
     public void Win()
     {
-        PaintingContainer[] prs = FindObjectsOfType<PaintingContainer>().Where(v => v.painting != null).ToArray();
-        print(Player.inst.economy.averagePaintingPrice + ((float)prs.Sum(x => x.painting.score.price) / prs.Length));
+        PaintingContainer[] occupiedContainers = FindObjectsOfType<PaintingContainer>().Where(v => v.painting != null).ToArray();
+        print(Player.inst.economy.averagePaintingPrice + ((float)occupiedContainers.Sum(x => x.painting.score.price) / occupiedContainers.Length));
 
         // Propagate stats to Unity Analytics.
         string eventName = "gameOver";
@@ -94,7 +94,7 @@ public class GameManager : MonoBehaviour
             { "daysSurvived", (DayCycle.instance.today - DayCycle.instance.sceneStartDateTime).Days },
             { "victory", true },
             { "soldPaintingAvgPricing", Player.inst.economy.averagePaintingPrice },
-            { "unsoldPaintingAvgPricing", Player.inst.economy.averagePaintingPrice + ((float)prs.Sum(x => x.painting.score.price) / prs.Length) }
+            { "unsoldPaintingAvgPricing", Player.inst.economy.averagePaintingPrice + ((float)occupiedContainers.Sum(x => x.painting.score.price) / occupiedContainers.Length) }
         };
         Analytics.CustomEvent(eventName, eventProperties);
 

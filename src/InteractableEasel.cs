@@ -64,10 +64,10 @@ public class InteractableEasel : AgentInteractable
     /// </summary>
     public Painting TakeCurrentPainting()
     {
-        var tmp = painting;
+        var taken = painting;
         painting = null;
-        tmp.transform.parent = null;
-        return tmp;
+        taken.transform.parent = null;
+        return taken;
     }
 
     protected override void OnAgentInteract(AgentInteractionContext context)
@@ -99,10 +99,10 @@ public class InteractableEasel : AgentInteractable
             CameraController.main.PanTowards(easel.camLookPoint.transform);
 
             UISystem.instance.SetPanelsToShow(UISystem.Panel.EASEL);
-            var containerUI = UISystem.instance.GetPanel(UISystem.Panel.EASEL);
+            var easelUI = UISystem.instance.GetPanel(UISystem.Panel.EASEL);
 
             // Get easel UI and start new easel session.
-            var painterUI = containerUI.GetComponentInChildren<CanvasPainterUI>();
+            var painterUI = easelUI.GetComponentInChildren<CanvasPainterUI>();
             painterUI.BeginSession(iContext, easel, OnFinished);
         }
 

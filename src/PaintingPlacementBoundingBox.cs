@@ -65,10 +65,10 @@ public class PaintingPlacementBoundingBox : MonoBehaviour {
 	/// </summary>
 	public bool InBounds(Vector3 point) {
 		bool inBounds = true;
-		foreach (BoundsNode pair in bounds)
+		foreach (BoundsNode node in bounds)
 		{
-			Vector3 bdToPosNorm = (point - pair.position);
-			inBounds &= (Vector3.Dot (pair.boundsNormal, bdToPosNorm.normalized) < 0);
+			Vector3 bdToPos = (point - node.position);
+			inBounds &= (Vector3.Dot (node.boundsNormal, bdToPos.normalized) < 0);
 		}
 		return inBounds;
 	}
@@ -80,16 +80,16 @@ public class PaintingPlacementBoundingBox : MonoBehaviour {
 		{
 			Debug.DrawRay (point, Vector3.up);
 			Debug.DrawRay (point, constrainDir, Color.blue);
-			foreach (BoundsNode pair in bounds) {
+			foreach (BoundsNode node in bounds) {
 				Vector3 oldPoint = point;
-				Vector3 bdToPos = point - pair.position;
+				Vector3 bdToPos = point - node.position;
 				// Only a point outside this edge (on the positive side of its normal) is pulled back.
-				if (Vector3.Dot (pair.boundsNormal, bdToPos.normalized) > 0) {
-					Debug.DrawRay (point, -Vector3.Project (bdToPos, pair.boundsNormal));
+				if (Vector3.Dot (node.boundsNormal, bdToPos.normalized) > 0) {
+					Debug.DrawRay (point, -Vector3.Project (bdToPos, node.boundsNormal));
 					Vector3 intersection;
 					// Lines are intersected relative to the point, so the intersection is added as
 					// an offset.
-					if (Math3d.LineLineIntersection (out intersection, Vector3.zero, constrainDir, -Vector3.Project (bdToPos, pair.boundsNormal), pair.boundsDir)) {
+					if (Math3d.LineLineIntersection (out intersection, Vector3.zero, constrainDir, -Vector3.Project (bdToPos, node.boundsNormal), node.boundsDir)) {
 						point += intersection;
 					}
 				}

@@ -29,8 +29,8 @@ public class CameraSwapper : MonoBehaviour
 	{
 		for (int i = 0; i < cams.Count; i++)
 		{
-			// KeyCode 49 is Alpha1, so index i maps to number key i+1.
-			if (Input.GetKeyDown((KeyCode)49 + i)) //Starting at a number key from one (ascii removes offset) and incrementing with the loop we get a number key starting at one for each camera it increments through
+			// Index i maps to number key i+1.
+			if (Input.GetKeyDown(KeyCode.Alpha1 + i)) //Starting at a number key from one and incrementing with the loop we get a number key starting at one for each camera it increments through
 			{
 				current.enabled = false;
 				cams[i].enabled = true;

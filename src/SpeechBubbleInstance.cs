@@ -52,15 +52,15 @@ public class SpeechBubbleInstance : NotificationInstance {
 	}
 
 	public override IEnumerator PlaySequence(Transform followPoint) {
-		RectTransform canvas = base.GetComponentInParent<Canvas>().GetComponent<RectTransform>();
+		RectTransform canvas = GetComponentInParent<Canvas>().GetComponent<RectTransform>();
 		RectTransform rect = transform.parent.GetComponent<RectTransform>();
 		float startTime = Time.time;
 
 		// Play appear animaiton
-		while (Time.time- startTime < base.duration) {
+		while (Time.time- startTime < duration) {
 			// Rises from 0 to 1 over the first popupTime seconds and falls back over the last
 			// popupTime. With duration 5 and popupTime 0.5, at t=4.75 the curve is sampled at 0.5.
-			float delta = popupCurve.Evaluate(Mathf.Clamp01((Time.time - startTime) / popupTime) * (1.0f - Mathf.Clamp01((Time.time- startTime - base.duration + popupTime) / popupTime)));
+			float delta = popupCurve.Evaluate(Mathf.Clamp01((Time.time - startTime) / popupTime) * (1.0f - Mathf.Clamp01((Time.time- startTime - duration + popupTime) / popupTime)));
 
 			// Show or hide world bubble immidietely if mode changed
 			if (this.inWorldLast != this.inWorld) {
@@ -88,6 +88,6 @@ public class SpeechBubbleInstance : NotificationInstance {
 		}
 
 		// Signal to manager that bubble has expired
-		base.SendMessageUpwards("OnBubbleLifeTimeEnd", this);
+		SendMessageUpwards("OnBubbleLifeTimeEnd", this);
 	}
 }

@@ -59,8 +59,7 @@ public class SpeechBubbleManager : MonoBehaviour {
 
 		// Init notification with parameters
 		notification.SetText(author, text, authorImage);
-		SpeechBubbleInstance speechBubble = notification as SpeechBubbleInstance;
-		speechBubble.duration = duration;
+		notification.duration = duration;
 
 		// Notify system the the bubble has been created
 		instances.AddLast(notification);

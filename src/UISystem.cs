@@ -136,6 +136,6 @@ public class UISystem : MonoBehaviour {
 			}
 		}
 
-		return list.ToArray(); ;
+		return list.ToArray();
 	}
 }

@@ -1,4 +1,4 @@
-// Job 21: the agent action system's objective stack and its pre-made states.
+// The agent action system's objective stack and its pre-made states.
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Jobs 22-25: interest manager, lightmap configs, Utils, tweakable fields.
+// The public API: interest manager, lightmap configs, Utils, tweakable fields.
 using System.Collections;
 using System.Reflection;
 using Quarivio;
